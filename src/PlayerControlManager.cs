@@ -328,6 +328,7 @@
 									if (swapMatch && !isFirstMatchApplied && !isSecondMatchApplied && !isSwapPowerUp && !isCurrentPowerUp)
 									{
 										UndoSwap(swapPos, currentPos);
+										swapMatch = false;
 									}
 								}
 

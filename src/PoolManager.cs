@@ -113,9 +113,7 @@
 				InitObstacleParticlePool(ObstacleType.IceCube1, "JellyParticle", 50 / quality);
 				InitObstacleParticlePool(ObstacleType.Jam1, "JamParticle", 10 / quality);
 				InitObstacleParticlePool(ObstacleType.Garland1, "GarlandParticle", 50 / quality);
-				// This shares the IceParticle-style bin name "IceCreamParticle" with IceCream1, so
-				// it runs second and the bin ends up sized from the IceCreamSpecial1 count alone.
-				InitObstacleParticlePool(ObstacleType.IceCreamSpecial1, "IceCreamParticle", 50 / quality);
+				InitObstacleParticlePool(ObstacleType.IceCreamSpecial1, "IceCreamSpecialParticle", 50 / quality);
 				InitWallParticlePool();
 			}
 

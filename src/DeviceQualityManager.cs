@@ -1,0 +1,9 @@
+	using UnityEngine;
+
+	namespace Match3
+	{
+		public class DeviceQualityManager
+		{
+			public bool IsLowQuality => SystemInfo.systemMemorySize < 2048;
+		}
+	}
