@@ -41,7 +41,7 @@
 	{
 		public GameObject prefab;
 		public int instancesToPreallocate;
-		public int instancesToMaintainInPool = 5;
+		public int instancesToMaintainInPool;
 		public bool cullExcessPrefabs;
 		public float cullInterval;
 		public List<GameObject> instances = new List<GameObject>();
