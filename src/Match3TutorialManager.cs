@@ -43,10 +43,6 @@
 					step++;
 			}
 
-			public void SendBoardDoubleClickAction()
-			{
-				if (HasTutorial())
-					step++;
-			}
+			public void SendBoardDoubleClickAction() => SendBoardSwapAction();
 		}
 	}
