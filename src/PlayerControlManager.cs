@@ -469,7 +469,7 @@
 
 				StateManager.Instance.RegisterOrangeEventMerge(position, fittedTemplate.template.GetPowerUpType());
 
-				DropManager.Instance.CreatePowerUp(rainbowCasePosition, fittedTemplate.template.powerUp, true, () =>
+				DropManager.Instance.CreatePowerUp(position, fittedTemplate.template.powerUp, true, () =>
 				{
 					GravityManager.Instance.CheckSquareGravity(position);
 				}, () => { });

@@ -52,6 +52,7 @@
 						{
 							prefab = prefab,
 							instancesToPreallocate = poolTuples[prefab].initialCount,
+							instancesToMaintainInPool = poolTuples[prefab].maintainCount,
 							cullExcessPrefabs = poolTuples[prefab].maintainCount > 0,
 							cullInterval = poolTuples[prefab].cullDelay
 						});
