@@ -43,9 +43,9 @@
 
 				// b is locked while a fires, so that a's area leaves it to fire its own.
 				BoardManager.Instance.LockSquare(b, "Combo");
-				UsePowerUp(a, MostCommonColour());
+				UsePowerUp(a);
 				BoardManager.Instance.UnlockSquare(b, "Combo");
-				UsePowerUp(b, MostCommonColour());
+				UsePowerUp(b);
 			}
 
 			private IEnumerator FireRainbow(SquarePosition pos, DropType colour)

@@ -58,11 +58,7 @@
 			public Transform transform => gameObject.transform;
 		}
 
-		public class Behaviour : Component
-		{
-		}
-
-		public class MonoBehaviour : Behaviour
+		public class MonoBehaviour : Component
 		{
 			public Coroutine StartCoroutine(IEnumerator routine)
 			{
@@ -94,7 +90,7 @@
 		}
 
 		// Nothing is drawn here, so playing a state has nothing to show.
-		public class Animator : Behaviour
+		public class Animator : Component
 		{
 			public void Play(string stateName, int layer, float normalizedTime)
 			{
