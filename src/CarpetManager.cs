@@ -24,7 +24,7 @@
 
 			public bool HasCarpet(SquarePosition pos) => carpets.Contains(pos);
 
-			public void CrateCarpetImmediate(SquarePosition pos)
+			public void CreateCarpetImmediate(SquarePosition pos)
 			{
 				if (pos.squareModel.type == SquareType.Normal)
 					carpets.Add(pos);

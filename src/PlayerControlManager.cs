@@ -492,7 +492,7 @@
 			{
 				if (CarpetManager.Instance.HasCarpet(sourcePosition))
 				{
-					CarpetManager.Instance.CrateCarpetImmediate(position);
+					CarpetManager.Instance.CreateCarpetImmediate(position);
 				}
 			}
 
