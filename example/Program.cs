@@ -42,7 +42,7 @@
 				scene.AddComponent<ServiceProvider>();
 				scene.AddComponent<PlayerControlManager>().selectionIndicator = new GameObject("Selection").AddComponent<Animator>();
 				var pools = scene.AddComponent<PoolManager>();
-				pools.poolTuples = new GameObjectIntDictionary();
+				pools.poolTuples = new GameObjectPoolConfigDictionary();
 				foreach (var name in binNames)
 					pools.poolTuples[new GameObject(name)] = new PoolConfig();
 				var container = new DiContainer();

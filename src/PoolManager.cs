@@ -4,7 +4,7 @@
 	using Zenject;
 
 	[Serializable]
-	public class GameObjectIntDictionary : SerializableDictionary<GameObject, PoolConfig>
+	public class GameObjectPoolConfigDictionary : SerializableDictionary<GameObject, PoolConfig>
 	{
 	}
 
@@ -29,7 +29,7 @@
 
 			public static PoolManager Instance;
 
-			public GameObjectIntDictionary poolTuples;
+			public GameObjectPoolConfigDictionary poolTuples;
 
 			private Dictionary<ObstacleType, int> obstacleCounts = new Dictionary<ObstacleType, int>();
 
