@@ -149,7 +149,7 @@
 			}
 
 
-			public void OnSwap(SquarePosition basePos, SquarePosition directionPos)
+			public void OnSwap(SquarePosition currentPos, SquarePosition directionPos)
 			{
 				if (DebugManager.Instance.actionMode != ACTION_MODE_TYPE.Click ||
 				    StateManager.Instance.IsUserActionsLocked()
@@ -158,7 +158,6 @@
 				    || BoosterManager.Instance.IsRainbowHammerSelected())
 					return;
 
-				SquarePosition currentPos = basePos;
 				SquarePosition swapPos = currentPos + directionPos;
 
 				if (!Match3TutorialManager.Instance.IsSwapActionAllowed(currentPos, swapPos))
