@@ -103,18 +103,18 @@
 
 				// A divisor of 2 halves the particle caps on low-quality devices; with integer
 				// division, 50 becomes 25 and 10 becomes 5.
-				var quality = deviceQualityManager.IsLowQuality ? 2 : 1;
+				var qualityDivisor = deviceQualityManager.IsLowQuality ? 2 : 1;
 
-				InitObstacleParticlePool(ObstacleType.Biscuit1, "IceParticle", 50 / quality);
-				InitObstacleParticlePool(ObstacleType.Box1, "BoxParticle", 50 / quality);
-				InitObstacleParticlePool(ObstacleType.Chain1, "ChainParticle", 50 / quality);
-				InitObstacleParticlePool(ObstacleType.Coconut1, "CoconutParticle", 50 / quality);
-				InitObstacleParticlePool(ObstacleType.Honey1, "HoneyParticle", 50 / quality);
-				InitObstacleParticlePool(ObstacleType.IceCream1, "IceCreamParticle", 50 / quality);
-				InitObstacleParticlePool(ObstacleType.IceCube1, "JellyParticle", 50 / quality);
-				InitObstacleParticlePool(ObstacleType.Jam1, "JamParticle", 10 / quality);
-				InitObstacleParticlePool(ObstacleType.Garland1, "GarlandParticle", 50 / quality);
-				InitObstacleParticlePool(ObstacleType.IceCreamSpecial1, "IceCreamSpecialParticle", 50 / quality);
+				InitObstacleParticlePool(ObstacleType.Biscuit1, "IceParticle", 50 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.Box1, "BoxParticle", 50 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.Chain1, "ChainParticle", 50 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.Coconut1, "CoconutParticle", 50 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.Honey1, "HoneyParticle", 50 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.IceCream1, "IceCreamParticle", 50 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.IceCube1, "JellyParticle", 50 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.Jam1, "JamParticle", 10 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.Garland1, "GarlandParticle", 50 / qualityDivisor);
+				InitObstacleParticlePool(ObstacleType.IceCreamSpecial1, "IceCreamSpecialParticle", 50 / qualityDivisor);
 				InitWallParticlePool();
 			}
 
